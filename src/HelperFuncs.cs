@@ -50,7 +50,7 @@ public class HelperFuncs : object
     }
 
     // Asymptotic averaging
-    public static float smoothClose(float _source, float _destination, float _dt, float _speed, float _tol)
+    public static float smoothClose(float _source, float _destination, float _dt, float _speed, float _tol = 0.01f)
     {
         float dir;
 
