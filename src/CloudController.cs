@@ -13,17 +13,17 @@ public class CloudController : MonoBehaviour {
 		get {
 			// The lap length here is the circumference at the cloud mesh's distance from the
 			// pivot, so clouds at different depths wrap at different lengths.
-			return transform.localEulerAngles.y * (2.0f * Mathf.PI * Mathf.Abs(cloudMesh.transform.position.z)) / 360.0f;
+			return transform.localEulerAngles.y * (2.0f * Mathf.PI * Mathf.Abs(cloudMesh.transform.localPosition.z)) / 360.0f;
 		}
 		set {
-			if(value >= (2.0f * Mathf.PI * Mathf.Abs(cloudMesh.transform.position.z)))
-				m_posX = value - (2.0f * Mathf.PI * Mathf.Abs(cloudMesh.transform.position.z));
+			if(value >= (2.0f * Mathf.PI * Mathf.Abs(cloudMesh.transform.localPosition.z)))
+				m_posX = value - (2.0f * Mathf.PI * Mathf.Abs(cloudMesh.transform.localPosition.z));
 			else if(value <= 0.0f)
-				m_posX = (2.0f * Mathf.PI * Mathf.Abs(cloudMesh.transform.position.z)) + value;
+				m_posX = (2.0f * Mathf.PI * Mathf.Abs(cloudMesh.transform.localPosition.z)) + value;
 			else
 				m_posX = value;
 			
-			transform.localEulerAngles = new Vector3(0.0f, 360.0f * m_posX / (2.0f * Mathf.PI * Mathf.Abs(cloudMesh.transform.position.z)), 0.0f);
+			transform.localEulerAngles = new Vector3(0.0f, 360.0f * m_posX / (2.0f * Mathf.PI * Mathf.Abs(cloudMesh.transform.localPosition.z)), 0.0f);
 		}
 	}
 	

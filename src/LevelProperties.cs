@@ -32,9 +32,10 @@ public class LevelProperties : MonoBehaviour
 	public static int collectedCoins;
 	// Use this for initialization
 	void Awake () {
-		StartCoroutine(loadLevelFromServer());
-		// A full circle of radius pathRadius; the default 100 gives about 628.3.
+		// A full circle of radius pathRadius; the default 100 gives about 628.3. Set before the
+		// level is built, which places the planes with it.
 		pathLength = Mathf.PI*2.0f*pathRadius;
+		StartCoroutine(loadLevelFromServer());
 
 		allPlanes = new List<PlaneController>();
 
