@@ -6,8 +6,8 @@ namespace ChartboostSDK
 {
 	public static class Chartboost
 	{
-		public static event Action<string> didDismissInterstitial;
-		public static event Action<string, CBImpressionError> didFailToLoadInterstitial;
+		public static Action<string> didDismissInterstitial;
+		public static Action<string, CBImpressionError> didFailToLoadInterstitial;
 
 		public static bool isImpressionVisible() { return false; }
 
