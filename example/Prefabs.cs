@@ -28,7 +28,7 @@ public static class Prefabs {
 		Engine.RegisterPrefab("envPrefabs/CloudPrefab", Cloud);
 		foreach(string stage in new[] { "staticIsland", "staticDesert", "staticCity" }) {
 			string name = stage;
-			Engine.RegisterPrefab("envPrefabs/" + name, () => Mesh(name));
+			Engine.RegisterPrefab("envPrefabs/" + name, () => Stage(name));
 		}
 		Engine.RegisterPrefab("planePrefabs/PlayerPlane", () => Plane(true));
 		Engine.RegisterPrefab("planePrefabs/RivalPlane", () => Plane(false));
@@ -40,6 +40,13 @@ public static class Prefabs {
 			string name = pilot;
 			Engine.RegisterPrefab("charPrefabs/" + name + "Prefab", () => Mesh(name + "Prefab"));
 		}
+	}
+
+	static GameObject Stage(string name) {
+		GameObject root = Mesh(name);
+		Box(Mesh("ground", root, 0, 2, ring), 1f, false, "crashFloor").size = new Vector3(30f, 4f, 30f);
+		Box(Mesh("tower", root, 34.2f, 4, 94f), 1f, false, "crashPlane").size = new Vector3(6f, 8f, 6f);
+		return root;
 	}
 
 	static GameObject Menu<T>(string name) where T : MonoBehaviour {

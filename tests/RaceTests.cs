@@ -270,6 +270,16 @@ public class RaceTests : GameTest
 		Assert.True(player.rotatePlaneLerp < -150f);
 		Assert.True(SoundFX.instance.crash.isPlaying);
 
+		player.rotatePlaneLerp = 10f;
+		Place(player, LevelProperties.pathLength / 2f, 2f);
+		Assert.True(player.rotatePlaneLerp < -25f);
+
+		player.angleFirstCheckTimer = 0f;
+		player.rotatePlane = 0f;
+		player.rotatePlaneLerp = 0f;
+		Place(player, LevelProperties.pathLength * 200f / 360f, 4f);
+		Assert.True(player.rotatePlaneLerp < -80f);
+
 		PlaneController rival = rivals[0];
 		player.rotatePlaneLerp = 0f;
 		rival.rotatePlaneLerp = 45f;
