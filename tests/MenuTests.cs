@@ -283,3 +283,23 @@ public class LevelMenuTests : GameTest
 		Assert.Equal("main_menu", Scene);
 	}
 }
+
+public class SoundTests : GameTest
+{
+	[Fact]
+	public void MusicFollowsTheScreenAndEffectsOffSilencesTheEffects()
+	{
+		Assert.True(SoundUtils.instance.menuMusic.isPlaying);
+		SoundUtils.instance.setFx(false);
+		Race(1);
+		Assert.True(SoundUtils.instance.gameMusic.isPlaying);
+		Assert.False(SoundUtils.instance.menuMusic.isPlaying);
+		Assert.Equal(0f, SoundFX.instance.crash.volume);
+		Assert.Equal(1f, SoundUtils.instance.gameMusic.volume);
+		SoundUtils.instance.setFx(true);
+		Assert.Equal(1f, SoundFX.instance.crash.volume);
+		Host.Load("level_menu_3d");
+		Assert.True(SoundUtils.instance.menuMusic.isPlaying);
+		Assert.False(SoundUtils.instance.gameMusic.isPlaying);
+	}
+}

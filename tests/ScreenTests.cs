@@ -73,6 +73,9 @@ public class FinishTests : GameTest
 		Assert.Equal(0, Stars(2));
 		Assert.Equal(player.gameTimePassed, GameData.getLevelBestTime(1, 999f), 2);
 		Assert.Contains("app event levelFinished level=1", log.ToString());
+		Assert.False(SoundUtils.instance.getMusic() || SoundUtils.instance.getFx());
+		Assert.Equal(0f, SoundFX.instance.crash.volume);
+		Assert.Equal(1f, SoundFX.instance.successFinish.volume);
 		Host.Wait(8f);
 		Assert.True(Shows(LevelProperties.goldForPlace[place] + " + " + LevelProperties.collectedCoins));
 		Assert.Equal(4 - place, GUI.drawn.FindAll(r => r.texture == "stars_on0").Count);
@@ -82,6 +85,7 @@ public class FinishTests : GameTest
 		Assert.Equal("level_base", Scene);
 		Assert.Equal(2, LevelProperties.levelNo);
 		Assert.True(LevelProperties.demoLevelState);
+		Assert.True(SoundUtils.instance.getMusic() && SoundUtils.instance.getFx());
 	}
 
 	[Fact]
