@@ -4,6 +4,7 @@ using System;
 public static class Program {
 	public static int Main(string[] args) {
 		Host.Boot(args.Length > 0 ? args[0] : "./savedata");
+		Host.Wait(0.5f);
 		Console.WriteLine(Host.Look());
 		string line;
 		while((line = Console.ReadLine()) != null) {
