@@ -55,7 +55,8 @@ public class RaceTests : GameTest
 			Assert.Equal(count("cloud"), Children("Clouds"));
 			Assert.NotNull(GameObject.Find(root.GetAttribute("stageType") == "island" ? "staticIsland(Clone)" : root.GetAttribute("stageType") == "desert" ? "staticDesert(Clone)" : "staticCity(Clone)"));
 			Assert.Contains(root.GetAttribute("stageType"), stages[level - 1].ToLower());
-			Assert.NotNull(player);
+			XmlElement start = (XmlElement)xml.SelectSingleNode("level/playerPlane");
+			Assert.Equal(float.Parse(start.GetAttribute("x")) / 4f * 2f * Mathf.PI * 100f / 360f, player.startPosX, 3);
 			Assert.NotNull(GameObject.Find("DemoLevelObject"));
 			XmlNodeList rivalNodes = xml.SelectNodes("level/rivalPlane");
 			Assert.Equal(rivalNodes.Count, rivals.Length);
@@ -285,6 +286,18 @@ public class RaceTests : GameTest
 		rival.rotatePlaneLerp = 45f;
 		Place(player, rival.posX, rival.posY);
 		Assert.True(player.rotatePlaneLerp > 30f);
+	}
+
+	[Fact]
+	public void CloudsDriftAtTheirSpeedWhereverTheyAreOnTheRing()
+	{
+		Race(1);
+		foreach(CloudController cloud in UnityEngine.Object.FindObjectsOfType(typeof(CloudController)))
+		{
+			float yaw = cloud.transform.localEulerAngles.y;
+			Host.Wait(1f);
+			Assert.Equal(cloud.speed.x * 360f / LevelProperties.pathLength, Mathf.DeltaAngle(yaw, cloud.transform.localEulerAngles.y), 2);
+		}
 	}
 
 	[Fact]
