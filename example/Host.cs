@@ -2,10 +2,13 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Diagnostics;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 
 public static class Host {
+	public static bool realTime;
 	public const string usage = "commands: load SCENE | wait SECONDS | click NAME [N] | tap X Y | hold KEY SECONDS | background | look | quit";
 
 	public static void Boot(string dataFolder) {
@@ -112,7 +115,7 @@ public static class Host {
 	}
 
 	public static string Wait(float seconds) {
-		Engine.Run(seconds);
+		Frames(seconds);
 		return "waited " + seconds.ToString(CultureInfo.InvariantCulture);
 	}
 
@@ -130,6 +133,22 @@ public static class Host {
 		}
 		Press(rect.x + rect.width / 2f, rect.y + rect.height / 2f);
 		return "clicked " + name;
+	}
+
+	// Typed sessions run frames at the real frame rate, so a level download has time to arrive.
+	static void Frames(float seconds) {
+		if(!realTime) {
+			Engine.Run(seconds);
+			return;
+		}
+		Stopwatch clock = Stopwatch.StartNew();
+		for(float t = 0f; t < seconds - 1e-5f; t += 1f / 60f) {
+			Engine.Step();
+			int ahead = (int)((t + 1f / 60f) * 1000f) - (int)clock.ElapsedMilliseconds;
+			if(ahead > 0) {
+				Thread.Sleep(ahead);
+			}
+		}
 	}
 
 	public static string Tap(float x, float y) {
@@ -151,7 +170,7 @@ public static class Host {
 			return "no key " + key;
 		}
 		Input.keysHeld.Add(code);
-		Engine.Run(seconds);
+		Frames(seconds);
 		Input.keysHeld.Remove(code);
 		return "held " + code + " " + seconds.ToString(CultureInfo.InvariantCulture);
 	}

@@ -3,7 +3,11 @@ using System;
 
 public static class Program {
 	public static int Main(string[] args) {
+		Host.realTime = true;
 		Host.Boot(args.Length > 0 ? args[0] : "./savedata");
+		if(args.Length > 1) {
+			LevelProperties.username = args[1];
+		}
 		Host.Wait(0.5f);
 		Console.WriteLine(Host.Look());
 		string line;
