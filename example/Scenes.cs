@@ -73,7 +73,7 @@ public static class Scenes {
 
 	static void CreditsScene() {
 		Cam("Main Camera");
-		Info("Credits", "start_menu", "Pets Planes", "Code: the studio", "Music: the studio");
+		Info("Credits", "start_menu", "Code: the studio", "Music: the studio");
 	}
 
 	static void StoreScene() {

@@ -238,6 +238,7 @@ public class MainMenu : MonoBehaviour {
 					if(Common.selectedPlaneId > 0 && lastAddedPlane.transform.localPosition.y<2.0f)
 					{
 						Common.selectedPlaneId = Mathf.Max(0, Common.selectedPlaneId-1);
+						Common.setSelectedPlaneSkinId(0, "equal");
 						changePlane();
 					
 					}
@@ -259,6 +260,7 @@ public class MainMenu : MonoBehaviour {
 					if(Common.selectedPlaneId < 4 && lastAddedPlane.transform.localPosition.y<2.0f)
 					{
 						Common.selectedPlaneId = Mathf.Min(4, Common.selectedPlaneId+1);
+						Common.setSelectedPlaneSkinId(0, "equal");
 						changePlane();
 					}
 				}

@@ -155,6 +155,7 @@ public class MainMenuTests : GameTest
 	public void BuyingAPlaneThenOkSavesItAndOpensTheLevelMenu()
 	{
 		GameData.setStatusValue("coins", 5000);
+		Common.setSelectedPlaneSkinId(3);
 		Click("okTex");
 		Click("rightTex");
 		Host.Wait(2f);
@@ -166,6 +167,7 @@ public class MainMenuTests : GameTest
 		Assert.Contains("app event buyPlane plane=1", log.ToString());
 		Click("okTex");
 		Assert.Equal(1, GameData.getStatusValue("plane"));
+		Assert.Equal(0, GameData.getStatusValue("skin"));
 		Host.Wait(0.5f);
 		Assert.Equal("level_menu_3d", Scene);
 	}
