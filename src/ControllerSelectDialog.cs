@@ -185,14 +185,11 @@ public class ControllerSelectDialog : MonoBehaviour
             }
             else if (m_state == "hide")
             {
-                // Destroy takes effect at the end of the frame. The next instance() call builds a
-                // fresh dialog.
-                Destroy(gameObject);
-
-                if (onAcceptCoroutine != null)
-                {
-                    StartCoroutine(onAcceptCoroutine);
-                }
+                // Disabled, and destroyed once the accept coroutine has ended. The next
+                // instance() call builds a fresh dialog.
+                m_instanceObject = null;
+                StartCoroutine(HelperFuncs.runThenDestroy(onAcceptCoroutine, gameObject));
+                enabled = false;
             }
         }
     }

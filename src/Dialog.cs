@@ -113,12 +113,11 @@ public class Dialog : MonoBehaviour
             }
             else if (m_state == "hide")
             {
-                Destroy(gameObject);
-
-                if (onAcceptCoroutine != null)
-                {
-                    StartCoroutine(onAcceptCoroutine);
-                }
+                // Disabled, and destroyed once the accept coroutine has ended; instance() makes a
+                // new dialog meanwhile.
+                m_instanceObject = null;
+                StartCoroutine(HelperFuncs.runThenDestroy(onAcceptCoroutine, gameObject));
+                enabled = false;
             }
         }
     }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class HelperFuncs : object
 {
@@ -283,5 +284,18 @@ public class HelperFuncs : object
         }
 
         return r;
+    }
+
+    /// <summary>
+    /// Runs _coroutine to its end, then destroys _object. A coroutine stops with the object that
+    /// runs it, so a dialog or fade that hands one on is destroyed only here.
+    /// </summary>
+    public static IEnumerator runThenDestroy(IEnumerator _coroutine, GameObject _object)
+    {
+        while (_coroutine != null && _coroutine.MoveNext())
+        {
+            yield return _coroutine.Current;
+        }
+        Object.Destroy(_object);
     }
 }

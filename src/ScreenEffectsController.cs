@@ -57,11 +57,16 @@ public class ScreenEffectsController : MonoBehaviour {
 			if(m_state == "white"){
 
 			}else if(m_state == "clear"){
-				Destroy (gameObject);
+				// Disabled, and destroyed once the coroutine has ended; instance() makes a new one
+				// meanwhile.
+				m_instanceObject = null;
+				StartCoroutine(HelperFuncs.runThenDestroy(onCompleteCoroutine, gameObject));
+				enabled = false;
+				onCompleteCoroutine = null;
 			}
-			// The coroutine stays set, so StartCoroutine runs again on every later frame once the
-			// timer expires. That is harmless only if the coroutine loads a new scene.
+			// Started once: the field is cleared so later frames do not start it again.
 			if(onCompleteCoroutine != null) StartCoroutine(onCompleteCoroutine);
+			onCompleteCoroutine = null;
 		}
 	}
 	

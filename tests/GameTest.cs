@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -37,6 +38,19 @@ public abstract class GameTest : IDisposable
 	protected static bool Shows(string text)
 	{
 		return GUI.drawn.Exists(r => r.text == text);
+	}
+
+	/// Steps counted by Counting.
+	protected int steps;
+
+	/// A coroutine of n steps, a frame apart, that counts each one it runs.
+	protected IEnumerator Counting(int n)
+	{
+		for(int i = 0; i < n; i++)
+		{
+			steps++;
+			yield return null;
+		}
 	}
 
 	protected static int Coins { get { return GameData.getStatusValue("coins"); } }

@@ -46,6 +46,24 @@ public class StartScreenTests : GameTest
 		Assert.Equal(4, GameData.getStatusValue("controller"));
 		Assert.False(Common.dialogActive);
 		Assert.False(HasButton("selectionBgr"));
+		ControllerSelectDialog.instance().show(0.25f, string.Empty, Counting(2));
+		Host.Wait(0.3f);
+		Click("selectionBgr");
+		Host.Wait(0.5f);
+		Assert.Equal(2, steps);
+	}
+
+	[Fact]
+	public void AFadeRunsItsCoroutineToItsEndOnce()
+	{
+		ScreenEffectsController.instance().fadeIn(0.1f, Counting(2));
+		Host.Wait(0.3f);
+		Assert.Equal(2, steps);
+		Assert.False(ScreenEffectsController.activated());
+		steps = 0;
+		ScreenEffectsController.instance().fadeOut(0.1f, Counting(100));
+		Host.Wait(0.5f);
+		Assert.InRange(steps, 20, 30);
 	}
 
 	[Fact]
@@ -89,6 +107,10 @@ public class MainMenuTests : GameTest
 		Assert.False(GameData.getCharLocked(1));
 		Assert.Equal(1000 - Settings.getCharPrice(1), Coins);
 		Assert.Contains("app event buyChar char=duck", log.ToString());
+		Dialog.instance().show(0.15f, string.Empty, Counting(2));
+		Host.Wait(0.3f);
+		Answer(true);
+		Assert.Equal(2, steps);
 		Click("okTex");
 		Assert.Equal(1, GameData.getStatusValue("char"));
 		Assert.Equal("planeSelect", Common.mainMenuState);
