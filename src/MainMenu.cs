@@ -339,8 +339,7 @@ public class MainMenu : MonoBehaviour {
 			{
 				// Back throws away the skins browsed in edit mode: the skin held on entry is
 				// restored and repainted.
-				Common.setSelectedPlaneSkinId(lastSelectedPlaneSkinId, "equal");
-				lastAddedPlane.renderer.materials = getPlaneMaterials(Common.selectedPlaneId, Common.getSelectedPlaneSkinId());
+				setPlaneSkin(lastSelectedPlaneSkinId, "equal");
 				Common.mainMenuState = "planeSelect";
 			}
 			
@@ -752,6 +751,12 @@ public class MainMenu : MonoBehaviour {
 		{
 			Common.setSelectedPlaneSkinId(i, "equal");
 			lastAddedPlane.renderer.materials = getPlaneMaterials(Common.selectedPlaneId, Common.getSelectedPlaneSkinId());
+		}
+		
+		// Child meshes take the same skin as the root, as in changePlane.
+		for(int k=0; k<lastAddedPlane.transform.childCount; k++)
+		{
+			lastAddedPlane.transform.GetChild(k).renderer.materials = getPlaneMaterials(Common.selectedPlaneId, Common.getSelectedPlaneSkinId());
 		}
 	}
 	

@@ -211,6 +211,7 @@ public class MainMenuTests : GameTest
 		GameObject plane = pivot.GetChild(0).gameObject;
 		Click("rightTex");
 		Assert.Equal("plane0_skin1", plane.renderer.material.name);
+		Assert.Equal("plane0_skin1", plane.transform.GetChild(0).renderer.material.name);
 		Click("buyTex");
 		Host.Wait(0.3f);
 		Answer(true);
@@ -224,6 +225,7 @@ public class MainMenuTests : GameTest
 		Click("backTex");
 		Assert.Equal(0, Common.getSelectedPlaneSkinId());
 		Assert.Equal("plane0_skin0", plane.renderer.material.name);
+		Assert.Equal("plane0_skin0", plane.transform.GetChild(0).renderer.material.name);
 	}
 
 	[Fact]
