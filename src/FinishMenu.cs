@@ -277,7 +277,11 @@ public class FinishMenu : MonoBehaviour {
 	
 	
 		LevelProperties.demoLevelState = true;
-		// No upper bound here; the next button is offered on any clear.
+		// Level 60 is the last, so next after it goes back to the level menu.
+		if(Common.selectedLevel >= 60) {
+			Application.LoadLevel("level_menu_3d");
+			yield break;
+		}
 		Common.selectedLevel++;
 		LevelProperties.levelNo = Common.selectedLevel;
 		Application.LoadLevel("level_base");

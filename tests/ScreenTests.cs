@@ -101,6 +101,13 @@ public class FinishTests : GameTest
 		Assert.Equal(1000 + LevelProperties.goldForPlace[3] + LevelProperties.collectedCoins, Coins);
 		Assert.Equal(30f, GameData.getLevelBestTime(1, 50f));
 		Assert.Equal(20f, GameData.getLevelBestTime(1, 20f));
+		// Level 60 is the last, so next goes back to the level menu.
+		Common.selectedLevel = 60;
+		Host.Wait(0.3f);
+		Click("nextGuiStyle");
+		Host.Wait(0.5f);
+		Assert.Equal("level_menu_3d", Scene);
+		Assert.Equal(60, Common.selectedLevel);
 	}
 
 	[Fact]
