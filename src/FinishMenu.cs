@@ -173,10 +173,9 @@ public class FinishMenu : MonoBehaviour {
 		GUI.DrawTexture(HelperFuncs.yetiRectPrecent(stars_on[1],0.12f,"center","center",0,-0.12f),stars_off[0]);
 		GUI.DrawTexture(HelperFuncs.yetiRectPrecent(stars_on[2],0.1f,"center","center",0.16f,-0.09f),stars_off[0]);
 		
-		// Stars advance on real time, not scaled time, so they still animate while Time.timeScale
-		// is changed. show() sets the timer to -5, which gives about a 5 second delay before the
-		// first star.
-		starsTimer += notRealDeltaTime;
+		// Stars advance on real time in Update, not scaled time, so they still animate while
+		// Time.timeScale is changed. show() sets the timer to -5, which gives about a 5 second
+		// delay before the first star.
 		if(starsTimer > 0f) {
 			if(positionState < 4) {
 				GUI.color = new Color(1f,1f,1f,starsTimer);
@@ -322,6 +321,8 @@ public class FinishMenu : MonoBehaviour {
 		// Real-time delta, so the fade runs even when timeScale is 0.
 		notRealDeltaTime = (Time.realtimeSinceStartup - prevTime);
 		prevTime = Time.realtimeSinceStartup;
+		// Once a frame here, as OnGUI runs several times a frame.
+		starsTimer += notRealDeltaTime;
 		
 		// Counts down to zero without going negative. On hide, the object is destroyed and the
 		// accept coroutine starts on this same component.
