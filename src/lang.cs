@@ -50,9 +50,10 @@ public class lang
 	public static string addPosSuffix(int _pos)
 	{
 		if (suffix == "en") {
-			if(_pos == 1){return "1st";}
-			if(_pos == 2){return "2nd";}
-			if(_pos == 3){return "3rd";}
+			// 11th, 12th and 13th keep "th"; 21st, 22nd and 23rd do not.
+			if(_pos % 10 == 1 && _pos % 100 != 11){return _pos + "st";}
+			if(_pos % 10 == 2 && _pos % 100 != 12){return _pos + "nd";}
+			if(_pos % 10 == 3 && _pos % 100 != 13){return _pos + "rd";}
 			return _pos + "th";			
 		}else{
 			return _pos.ToString();
