@@ -468,7 +468,10 @@ public class MainMenu : MonoBehaviour {
 		// coins
 		if(GUI.Button(HelperFuncs.yetiRectPrecent(coinsTex.normal.background, 0.28f, "right", "top", 0.0f, 0.0f), string.Empty, coinsTex))
 		{
-			ScreenEffectsController.instance().fadeOut(0.25f, onStore());
+			if(!ScreenEffectsController.activated())
+			{
+				ScreenEffectsController.instance().fadeOut(0.25f, onStore());
+			}
 		}
 		
 		fontGuiStyle.fontSize = (int)(Screen.width*0.03f);
