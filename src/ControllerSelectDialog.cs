@@ -64,6 +64,12 @@ public class ControllerSelectDialog : MonoBehaviour
         m_instance.bgrAlpha = 0;
     }
 
+    // The texture made in Start goes with the dialog, which is made anew for each show.
+    void OnDestroy()
+    {
+        Destroy(blackTexture);
+    }
+
     void OnGUI()
     {
         GUI.depth = 0;

@@ -54,6 +54,11 @@ public class PauseMenu : MonoBehaviour {
 		checkLang();
 	}
 	
+	// The texture made in Start goes with the menu, which is made anew for each pause.
+	void OnDestroy(){
+		Destroy(blackTexture);
+	}
+	
 	void checkLang(){
 		// English textures are the defaults; other languages load a same-named texture from
 		// "lang/<suffix>/".

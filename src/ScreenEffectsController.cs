@@ -31,6 +31,10 @@ public class ScreenEffectsController : MonoBehaviour {
 		// Starts fully white, so a fadeIn right after creation reveals the scene from white.
 		m_instance.whiteImageColor = 1;
 	}
+	// The texture made in Start goes with the object, which is made anew for each fade.
+	void OnDestroy () {
+		Destroy(whiteTexture);
+	}
 	void OnGUI () {
 		GUI.depth = 0;
 		
