@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class GuiHelper : object
+public class GuiHelper
 {
     /// <summary>
     /// Draws four copies shifted by the outline widths in the outline colour, then the text in the

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class HelperFuncs : object
+public class HelperFuncs
 {
     /// <summary>
     /// Fallback pixels per inch, used until setCurrentDPI finds a real value.

@@ -166,13 +166,13 @@ public class PlaneController : MonoBehaviour {
 		nitroSkill += Settings.getCharSkill(Common.getIdFromCharName(pilotName), 3, "value") * 5f;
 
 		// load models specified above and set materials
-		planeMesh = Instantiate((GameObject) Resources.Load("planePrefabs/plane"+(planeNo)+"Prefab",typeof(GameObject))) as GameObject;
+		planeMesh = Instantiate(Resources.Load("planePrefabs/plane"+planeNo+"Prefab",typeof(GameObject))) as GameObject;
 		planeMesh.transform.parent = planeBody.transform;
 		planeMesh.transform.localPosition = Vector3.zero;
 		planeMesh.transform.localEulerAngles = Vector3.zero;
 		planeMesh.renderer.materials = getPlaneMaterials(planeNo, skinNo);
 
-		pilotMesh = Instantiate((GameObject) Resources.Load("charPrefabs/"+pilotName+"Prefab",typeof(GameObject))) as GameObject;
+		pilotMesh = Instantiate(Resources.Load("charPrefabs/"+pilotName+"Prefab",typeof(GameObject))) as GameObject;
 		pilotMesh.transform.parent = planeBody.transform;
 		pilotMesh.transform.localPosition = Vector3.zero;
 		pilotMesh.transform.localEulerAngles = new Vector3(90,0,0);

@@ -144,7 +144,7 @@ public class Settings
 						mIndex = 0;
 						foreach (XmlNode mNode in planeMatNode)
 						{
-							materials[mIndex] = mNode.Attributes["name"].Value.ToString();
+							materials[mIndex] = mNode.Attributes["name"].Value;
 							mIndex++;
 						}
 					}

@@ -23,7 +23,7 @@ public class Twister : MonoBehaviour {
   public float posY {
     get { return transform.position.y; }
     set { 
-      transform.position = new Vector3(transform.position.x, (float)value, transform.position.z);
+      transform.position = new Vector3(transform.position.x, value, transform.position.z);
       m_posY = value;
     }
   }

@@ -21,7 +21,7 @@ public class ZeppelinController : MonoBehaviour {
   public float posY {
     get { return m_posY; }
     set { 
-      transform.position = new Vector3(transform.position.x, (float)value, transform.position.z);
+      transform.position = new Vector3(transform.position.x, value, transform.position.z);
       m_posY = value;
     }
   }
