@@ -24,7 +24,7 @@ public class PauseMenu : MonoBehaviour {
 	/// A fixed step of one 60 fps frame, used because Time.timeScale is 0 while paused and
 	/// Time.deltaTime would then stop the fade.
 	/// </summary>
-	float notRealDeltaTime = 0.016666668f;
+	float notRealDeltaTime = 1f / 60f;
 
 	float fadeTimer;
 	float fadeTimerTotal;
