@@ -133,8 +133,8 @@ public class GameData
     public static void setPlaneSkillValue(int _planeId, string _skill, int _value, string _type = "equal")
     {
         //Find Plane by Id.
-        XmlNodeList charNode = gameDataFile().SelectNodes("gamedata/planes/plane");
-        foreach (XmlNode node in charNode)
+        XmlNodeList planeNode = gameDataFile().SelectNodes("gamedata/planes/plane");
+        foreach (XmlNode node in planeNode)
         {
             if (Convert.ToInt32(node.Attributes["id"].Value) == _planeId)
             {
@@ -157,7 +157,6 @@ public class GameData
 
     public static bool getCharLocked(int _charId)
     {
-        bool lockStatus = true;
         //Find Char by Id.
         XmlNodeList charNode = gameDataFile().SelectNodes("gamedata/chars/char");		
         foreach (XmlNode node in charNode)
@@ -167,7 +166,7 @@ public class GameData
                 return false;
             }
         }
-        return lockStatus;
+        return true;
     }
 
     public static void buyChar(int _charId)
@@ -180,17 +179,16 @@ public class GameData
 
     public static bool getPlaneLocked(int _planeId)
     {
-        bool lockStatus = true;
         //Find Plane by Id.
-        XmlNodeList charNode = gameDataFile().SelectNodes("gamedata/planes/plane");
-        foreach (XmlNode node in charNode)
+        XmlNodeList planeNode = gameDataFile().SelectNodes("gamedata/planes/plane");
+        foreach (XmlNode node in planeNode)
         {
             if (Convert.ToInt32(node.Attributes["id"].Value) == _planeId)
             {
                 return false;
             }
         }
-        return lockStatus;
+        return true;
     }
 
     public static void buyPlane(int _planeId)
@@ -206,10 +204,9 @@ public class GameData
 
     public static bool getPlaneSkinLocked(int _planeId, int _skinId)
     {
-        bool lockStatus = true;
         //Find Plane by Id.
-        XmlNodeList charNode = gameDataFile().SelectNodes("gamedata/planes/plane");
-        foreach (XmlNode node in charNode)
+        XmlNodeList planeNode = gameDataFile().SelectNodes("gamedata/planes/plane");
+        foreach (XmlNode node in planeNode)
         {
             if (Convert.ToInt32(node.Attributes["id"].Value) == _planeId)
             {
@@ -223,7 +220,7 @@ public class GameData
                 }				
             }			
         }
-        return lockStatus;
+        return true;
     }
 
     public static void buyPlaneSkin(int _planeId, int _skinId)
