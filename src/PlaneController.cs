@@ -393,9 +393,9 @@ public class PlaneController : MonoBehaviour {
 		}
 	}
 
-	public void passWayPoint(WayPointController _instanceID) {
-		if (!passedWayPointList.Contains(_instanceID)) {
-			passedWayPointList.Add(_instanceID);
+	public void passWayPoint(WayPointController _wayPoint) {
+		if (!passedWayPointList.Contains(_wayPoint)) {
+			passedWayPointList.Add(_wayPoint);
 		}
 	}
 	
@@ -466,16 +466,16 @@ public class PlaneController : MonoBehaviour {
 		return rVect;
 	}
 	
-	public void passCheckPoint(CheckPointController _instanceID) {
-		if (!passedCheckPointList.Contains(_instanceID)){
-			passedCheckPointList.Add(_instanceID);
+	public void passCheckPoint(CheckPointController _checkPoint) {
+		if (!passedCheckPointList.Contains(_checkPoint)){
+			passedCheckPointList.Add(_checkPoint);
 			passedCheckPoints++;	
 			// The checkpoint time is the time used so far, which comparePlaces uses to break ties.
 			lastCheckPointTime = LevelProperties.minTime - gameTime;
 
 			if (planeCamera) {
 				comparePlaces();
-				_instanceID.setPassedMaterial();
+				_checkPoint.setPassedMaterial();
 				SoundFX.instance.collect.Play();
 			}
 		} else {
@@ -632,60 +632,60 @@ public class PlaneController : MonoBehaviour {
 
 		// Both angles are brought into 0..360 and then moved into -180..180 if needed, so the
 		// needle turns the short way.
-		float lpa = pinReturnAngle%360;
+		float pinAngle = pinReturnAngle%360;
 		float lastPin = lastPinAngle;
-		if(lpa < 0){
-			lpa += 360;
+		if(pinAngle < 0){
+			pinAngle += 360;
 		}
 		if(lastPin < 0){
 			lastPin += 360;
 		}
-		if(Mathf.Abs(lpa - lastPin) > 180){
-			if(lpa > 180){
-				lpa -= 360;
+		if(Mathf.Abs(pinAngle - lastPin) > 180){
+			if(pinAngle > 180){
+				pinAngle -= 360;
 			}
 			if(lastPin > 180){
 				lastPin -= 360;
 			}
 		}
 		
-		lastPinAngle = HelperFuncs.linearClose(lastPin, lpa, Time.deltaTime, 500);
+		lastPinAngle = HelperFuncs.linearClose(lastPin, pinAngle, Time.deltaTime, 500);
 		compass.transform.localEulerAngles = new Vector3(180 - lastPinAngle, 90, 0);
 	}
 
 	/// <summary>
-	/// Turns rotatePlaneLerp or rotatePlane toward _source at _speed degrees per second along the
+	/// Turns rotatePlaneLerp or rotatePlane toward _target at _speed degrees per second along the
 	/// shorter arc.
 	/// </summary>
-	public void rotatePlaneDegree(float _source, bool rotateLerp, float _speed) {
-		float sourceAngle = _source%360;
-		float destAngle = 0;
+	public void rotatePlaneDegree(float _target, bool rotateLerp, float _speed) {
+		float targetAngle = _target%360;
+		float currentAngle = 0;
 		if (rotateLerp)
-			destAngle = rotatePlaneLerp;
+			currentAngle = rotatePlaneLerp;
 		else
-			destAngle = rotatePlane;
+			currentAngle = rotatePlane;
 
-		if(sourceAngle < 0){
-			sourceAngle += 360;
+		if(targetAngle < 0){
+			targetAngle += 360;
 		}
-		if(destAngle < 0){
-			destAngle += 360;
+		if(currentAngle < 0){
+			currentAngle += 360;
 		}
 		// E.g. from 350 toward 10, 350 becomes -10, so it turns 20 degrees instead of 340.
-		if(Mathf.Abs(sourceAngle - destAngle) > 180){
-			if(sourceAngle > 180){
-				sourceAngle -= 360;
+		if(Mathf.Abs(targetAngle - currentAngle) > 180){
+			if(targetAngle > 180){
+				targetAngle -= 360;
 			}
-			if(destAngle > 180){
-				destAngle -= 360;
+			if(currentAngle > 180){
+				currentAngle -= 360;
 			}
 		}
 
 		if (rotateLerp) {
-			rotatePlaneLerp = HelperFuncs.linearClose(destAngle, sourceAngle, Time.deltaTime, _speed);
+			rotatePlaneLerp = HelperFuncs.linearClose(currentAngle, targetAngle, Time.deltaTime, _speed);
 		} else {
-			rotatePlane = HelperFuncs.linearClose(destAngle, sourceAngle, Time.deltaTime, _speed);
-			rotateDirection = HelperFuncs.yetiSign(sourceAngle - destAngle);
+			rotatePlane = HelperFuncs.linearClose(currentAngle, targetAngle, Time.deltaTime, _speed);
+			rotateDirection = HelperFuncs.yetiSign(targetAngle - currentAngle);
 		}
 	}
 	
