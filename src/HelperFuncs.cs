@@ -53,20 +53,20 @@ public class HelperFuncs
     // Asymptotic averaging
     public static float smoothClose(float _source, float _destination, float _dt, float _speed, float _tol = 0.01f)
     {
-        float dir;
+        float result;
 
         // Moves by the fraction _dt * _speed of the remaining gap. Example: 0 toward 10 with _dt
         // 0.1 and _speed 5 gives 5.
-        dir = (1f - _dt * _speed) * _source + _dt * _speed * _destination;
+        result = (1f - _dt * _speed) * _source + _dt * _speed * _destination;
 
 		// Snaps once within _tol so the approach ends instead of creeping forever.
-		if(Mathf.Abs(dir - _destination) < _tol)
+		if(Mathf.Abs(result - _destination) < _tol)
         {
             return _destination;
         }
         else
         {
-            return dir;
+            return result;
         }
 
     }
@@ -77,20 +77,20 @@ public class HelperFuncs
     /// </summary>
     public static float linearClose(float _source, float _destination, float _dt, float _speed)
     {
-        float signDir;
+        float result;
 
-        signDir = _source + yetiSign(_destination - _source) * _dt * _speed;
+        result = _source + yetiSign(_destination - _source) * _dt * _speed;
 
         if (_source < _destination)
         {
-            if (signDir > _destination)
+            if (result > _destination)
             {
                 return _destination;
             }
         }
         else if (_source > _destination)
         {
-            if (signDir < _destination)
+            if (result < _destination)
             {
                 return _destination;
             }
@@ -100,7 +100,7 @@ public class HelperFuncs
             return _destination;
         }
 
-        return signDir;
+        return result;
     }
 
     public static float yetiSign(float _number)
@@ -198,21 +198,21 @@ public class HelperFuncs
     // Based on Screen Width
     public static Rect yetiRectPrecent(Texture2D _texture, float _percentage, string _posX, string _posY, float _perX, float _perY)
     {
-        float newX;
+        float newWidth;
 
         // Both offsets scale by screen width, so Y offsets are also measured in screen widths.
         float perX = Screen.width * _perX;
         float perY = Screen.width * _perY;
 
-        newX = Screen.width * _percentage;
+        newWidth = Screen.width * _percentage;
 
         // Height keeps the texture's aspect, so the texture width must be nonzero. Example: on a
         // screen 1000 wide, _percentage 0.15 with a 200x100 texture gives 150x75.
-        float newY = (_texture.height * newX / _texture.width);
+        float newHeight = (_texture.height * newWidth / _texture.width);
 
         Rect r;
 
-        r = new Rect(perX, perY, newX, newY);
+        r = new Rect(perX, perY, newWidth, newHeight);
 
         if (_posX == "left")
         {
@@ -244,20 +244,20 @@ public class HelperFuncs
     // Based on Screen Height x Ratio
     public static Rect yetiRectScreenRatio(float _percentage, string _posX, string _posY, float _perX, float _perY, float _ratio)
     {
-        float newX;
+        float newWidth;
 
         float perX = Screen.width * _perX;
         // Unlike yetiRectPrecent, the Y offset here scales by screen height.
         float perY = Screen.height * _perY;
 
-        newX = Screen.width * _percentage;
+        newWidth = Screen.width * _percentage;
 
         // Height is the width times _ratio.
-        float newY = newX * _ratio;
+        float newHeight = newWidth * _ratio;
 
         Rect r;
 
-        r = new Rect(perX, perY, newX, newY);
+        r = new Rect(perX, perY, newWidth, newHeight);
 
         if (_posX == "left")
         {
