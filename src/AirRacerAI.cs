@@ -9,13 +9,13 @@ public class AirRacerAI : ControllerBase {
 	public bool isAI = true;
 	public AllTypes.aiLevels aiLevel;
 	public float diffSensitivity = 1.0f;
-	private Vector3 _targetCheckPoint;
+	private Vector3 targetCheckPoint;
 	public bool checkOtherPlanes;
 	private float angleToGo;
 	private float otherPlaneCollideTimer;
 
 	void Start () {
-		_targetCheckPoint = Vector3.zero;
+		targetCheckPoint = Vector3.zero;
 	}
 	
 	void Update () {
@@ -42,7 +42,7 @@ public class AirRacerAI : ControllerBase {
 		}
 		
 		float ownerSpeed = -1.2f;
-		_targetCheckPoint = ownerPlane.getClosestCheckPoint();
+		targetCheckPoint = ownerPlane.getClosestCheckPoint();
 
 		// The mode is compared by its enum name, so renaming an enum member silently disables its
 		// branch.
@@ -67,19 +67,19 @@ public class AirRacerAI : ControllerBase {
 			if(ownerPlane.nitro <= 5.0f)
 				ownerPlane.nitroWaitForUse = Random.Range(5.0f, 10.0f);
 			
-			_targetCheckPoint = ownerPlane.getClosestWayPoint();
+			targetCheckPoint = ownerPlane.getClosestWayPoint();
 
 			// A target of (0,0) means no waypoint was found, so the plane falls back to the
 			// closest checkpoint for the rest of the race.
-			if(_targetCheckPoint.x == 0.0f && _targetCheckPoint.y == 0.0f) {
+			if(targetCheckPoint.x == 0.0f && targetCheckPoint.y == 0.0f) {
 				aiLevel = AllTypes.aiLevels.checkClosest;
 			}
 			
 			ownerSpeed = 0.012f * ownerPlane.accelerationSkill;
 		} else if(aiLevel.ToString() == "routeOrder") {
-			_targetCheckPoint = ownerPlane.getWayPointByOrder();
+			targetCheckPoint = ownerPlane.getWayPointByOrder();
 
-			if(_targetCheckPoint.x == 0.0f && _targetCheckPoint.y == 0.0f) {
+			if(targetCheckPoint.x == 0.0f && targetCheckPoint.y == 0.0f) {
 				aiLevel = AllTypes.aiLevels.checkClosest;
 			}
 		}
@@ -90,16 +90,16 @@ public class AirRacerAI : ControllerBase {
 		speed = ownerSpeed;
 		// The heading points from the target to the plane; the rotation call below uses 180 minus
 		// this to face the target.
-		angleToGo = Mathf.Atan2(ownerPlane.posY - _targetCheckPoint.y, ownerPlane.posX - _targetCheckPoint.x) * Mathf.Rad2Deg;
+		angleToGo = Mathf.Atan2(ownerPlane.posY - targetCheckPoint.y, ownerPlane.posX - targetCheckPoint.x) * Mathf.Rad2Deg;
 		
 		
 		/////check board gap :
-		if(Mathf.Abs(ownerPlane.posX - _targetCheckPoint.x) > LevelProperties.pathLength / 2.0f) {
-			if(ownerPlane.posX > _targetCheckPoint.x) {
-				angleToGo = Mathf.Atan2(ownerPlane.posY - _targetCheckPoint.y, (ownerPlane.posX - LevelProperties.pathLength) - _targetCheckPoint.x) * Mathf.Rad2Deg;
+		if(Mathf.Abs(ownerPlane.posX - targetCheckPoint.x) > LevelProperties.pathLength / 2.0f) {
+			if(ownerPlane.posX > targetCheckPoint.x) {
+				angleToGo = Mathf.Atan2(ownerPlane.posY - targetCheckPoint.y, (ownerPlane.posX - LevelProperties.pathLength) - targetCheckPoint.x) * Mathf.Rad2Deg;
 			}
 			else {
-				angleToGo = Mathf.Atan2(ownerPlane.posY - _targetCheckPoint.y, ownerPlane.posX - (_targetCheckPoint.x - LevelProperties.pathLength)) * Mathf.Rad2Deg;
+				angleToGo = Mathf.Atan2(ownerPlane.posY - targetCheckPoint.y, ownerPlane.posX - (targetCheckPoint.x - LevelProperties.pathLength)) * Mathf.Rad2Deg;
 			}
 		}
 
@@ -135,14 +135,14 @@ public class AirRacerAI : ControllerBase {
 		}
 		
 		if(other.gameObject.tag == "checkAI") {
-			AirRacerAI otherAir1 = other.gameObject.GetComponent<AirRacerAI>();
+			AirRacerAI otherAI = other.gameObject.GetComponent<AirRacerAI>();
 			
-			angleToGo = -Mathf.Atan2(-ownerPlane.posY + otherAir1.ownerPlane.posY, -ownerPlane.posX + otherAir1.ownerPlane.posX) * Mathf.Rad2Deg;
+			angleToGo = -Mathf.Atan2(-ownerPlane.posY + otherAI.ownerPlane.posY, -ownerPlane.posX + otherAI.ownerPlane.posX) * Mathf.Rad2Deg;
 			
 			// Only the faster plane swerves, and only if the other plane lies within 30 degrees of
 			// its heading. It turns 45 degrees to the side the other plane is on and holds that
 			// for 0.3 s.
-			if(ownerPlane.speed > otherAir1.ownerPlane.speed && Mathf.Abs(diffDegree(angleToGo, ownerPlane.rotatePlaneLerp)) < 30.0f) {
+			if(ownerPlane.speed > otherAI.ownerPlane.speed && Mathf.Abs(diffDegree(angleToGo, ownerPlane.rotatePlaneLerp)) < 30.0f) {
 				angleToGo = ownerPlane.rotatePlane + yetiSign(diffDegree(angleToGo, ownerPlane.rotatePlaneLerp)) * 45.0f;
 				otherPlaneCollideTimer = 0.3f;
 			}
@@ -150,17 +150,17 @@ public class AirRacerAI : ControllerBase {
 		else if(other.gameObject.tag == "checkStaticAI") {	
 			// Balloon is found two levels above the trigger, so the trigger must stay at that
 			// depth in the prefab.
-			Balloon balloonParent1 = other.gameObject.transform.parent.parent.gameObject.GetComponent<Balloon>();
+			Balloon balloon = other.gameObject.transform.parent.parent.gameObject.GetComponent<Balloon>();
 			
-			float angle1 = Mathf.Atan2(ownerPlane.posY - (balloonParent1.posY - 0.5f), ownerPlane.posX - balloonParent1.posX) * Mathf.Rad2Deg;
-			float angle2 = Mathf.Atan2(ownerPlane.posY - _targetCheckPoint.y, ownerPlane.posX - _targetCheckPoint.x) * Mathf.Rad2Deg;
+			float balloonAngle = Mathf.Atan2(ownerPlane.posY - (balloon.posY - 0.5f), ownerPlane.posX - balloon.posX) * Mathf.Rad2Deg;
+			float targetAngle = Mathf.Atan2(ownerPlane.posY - targetCheckPoint.y, ownerPlane.posX - targetCheckPoint.x) * Mathf.Rad2Deg;
 			
-			float dist1 = Vector2.Distance(new Vector2(_targetCheckPoint.x, _targetCheckPoint.y), new Vector2(balloonParent1.posX - 0.5f, balloonParent1.posY));
+			float balloonDistance = Vector2.Distance(new Vector2(targetCheckPoint.x, targetCheckPoint.y), new Vector2(balloon.posX - 0.5f, balloon.posY));
 			
 			// The target's z value is compared as a radius here: the plane only dodges when the
 			// balloon sits within it.
-			if(dist1 < _targetCheckPoint.z) {
-				angleToGo = ownerPlane.rotatePlane + yetiSign(diffDegree(angle2, angle1));
+			if(balloonDistance < targetCheckPoint.z) {
+				angleToGo = ownerPlane.rotatePlane + yetiSign(diffDegree(targetAngle, balloonAngle));
 				otherPlaneCollideTimer = 0.01f;
 			}
 		}
