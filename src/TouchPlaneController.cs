@@ -143,39 +143,39 @@ public class TouchPlaneController : ControllerBase
 		customGuiStyle.alignment = TextAnchor.MiddleRight;
 
 		string pos = "right";
-		float hh = -0.02f;
+		float sideOffset = -0.02f;
 		if (!Common.controllerRightHanded) {
 			pos = "left";
-			hh = 0.02f;
+			sideOffset = 0.02f;
 		}
 
 		if (!brakeState) {
 			GUI.color = new Color (1, 1, 1, 0.5f);
-			GUI.DrawTexture (HelperFuncs.yetiRectPrecent (brakeButton, 0.1f, pos, "center", -0f + hh, -0f), brakeButton);
+			GUI.DrawTexture (HelperFuncs.yetiRectPrecent (brakeButton, 0.1f, pos, "center", -0f + sideOffset, -0f), brakeButton);
 		} else {
 			GUI.color = new Color (1, 1, 1, 1f);
-			GUI.DrawTexture (HelperFuncs.yetiRectPrecent (brakeButton, 0.1f, pos, "center", -0f + hh, -0f), brakeButton);
+			GUI.DrawTexture (HelperFuncs.yetiRectPrecent (brakeButton, 0.1f, pos, "center", -0f + sideOffset, -0f), brakeButton);
 		}
 
 		fullEffect = HelperFuncs.linearClose (fullEffect, 0f, Time.deltaTime, 0.01f);
 		GUI.color = new Color (1, 1, 1, 0.4f);
-		GUI.DrawTexture (HelperFuncs.yetiRectPrecent (nitroBaseButton, 0.1f + fullEffect, pos, "bottom", -0 + hh + fullEffect / 2, 0 + fullEffect / 2), nitroBaseButton);
+		GUI.DrawTexture (HelperFuncs.yetiRectPrecent (nitroBaseButton, 0.1f + fullEffect, pos, "bottom", -0 + sideOffset + fullEffect / 2, 0 + fullEffect / 2), nitroBaseButton);
 
 		// The nitro bar is cut from the bottom: e.g. nitro 40 keeps the lower 40% of the rect, and
 		// the group clips the full texture to it.
-		Rect rr = HelperFuncs.yetiRectPrecent (nitroButton, 0.1f + fullEffect, pos, "bottom", -0 + hh + fullEffect / 2, 0 + fullEffect / 2);
-		rr.y += rr.height;
-		rr.height = rr.height * ((ownerPlane.nitro) / 100f);
-		rr.y -= rr.height;
+		Rect nitroRect = HelperFuncs.yetiRectPrecent (nitroButton, 0.1f + fullEffect, pos, "bottom", -0 + sideOffset + fullEffect / 2, 0 + fullEffect / 2);
+		nitroRect.y += nitroRect.height;
+		nitroRect.height = nitroRect.height * ((ownerPlane.nitro) / 100f);
+		nitroRect.y -= nitroRect.height;
 
-		GUI.BeginGroup (rr);
+		GUI.BeginGroup (nitroRect);
 		GUI.color = new Color (1, 1, 1, 1f);
-		Rect rrRelative = HelperFuncs.yetiRectPrecent (nitroButton, 0.1f + fullEffect, pos, "bottom", -0 + hh + fullEffect / 2, 0 + fullEffect / 2);
-		rrRelative.x = 0;
+		Rect nitroRectRelative = HelperFuncs.yetiRectPrecent (nitroButton, 0.1f + fullEffect, pos, "bottom", -0 + sideOffset + fullEffect / 2, 0 + fullEffect / 2);
+		nitroRectRelative.x = 0;
 		// Inside the group coordinates are relative, so the texture is shifted by the group's top
 		// to stay bottom-aligned.
-		rrRelative.y -= rr.y;
-		GUI.DrawTexture (rrRelative, nitroButton);
+		nitroRectRelative.y -= nitroRect.y;
+		GUI.DrawTexture (nitroRectRelative, nitroButton);
 		GUI.EndGroup ();
 
 		// thunderTime is both the flash alpha and its countdown, so the white screen fades
@@ -388,13 +388,13 @@ public class TouchPlaneController : ControllerBase
 	/// </summary>
 	public float checkTouchDirection (float _x, float _y, float _w, float _h)
 	{
-		for (int i1 = 0; i1 < Input.touchCount; i1++) {
-			Touch touch = Input.GetTouch (i1);
+		for (int i = 0; i < Input.touchCount; i++) {
+			Touch touch = Input.GetTouch (i);
 
 			if (checkTouchClick (touch, new Rect (Screen.width * (Common.controllerRightHanded ? _x : (1-_x-_w)), Screen.height * _y, Screen.width * _w, Screen.height * _h))) {
 				
-				Ray tt = guiCamera.ScreenPointToRay (new Vector3 (touch.position.x, touch.position.y, 0f));
-				Vector3 tp = tt.origin + tt.direction * 10f;
+				Ray touchRay = guiCamera.ScreenPointToRay (new Vector3 (touch.position.x, touch.position.y, 0f));
+				Vector3 tp = touchRay.origin + touchRay.direction * 10f;
 
 				if (touch.phase == TouchPhase.Began) {
 					touchedObject.SetActive (true);
@@ -456,8 +456,8 @@ public class TouchPlaneController : ControllerBase
 	/// </summary>
 	public bool checkTouchPress (float _x, float _y, float _w, float _h)
 	{
-		for (int i1 = 0; i1 < Input.touchCount; i1++) {
-			Touch touch = Input.GetTouch (i1);
+		for (int i = 0; i < Input.touchCount; i++) {
+			Touch touch = Input.GetTouch (i);
 
 			if (touch.phase == TouchPhase.Stationary || touch.phase == TouchPhase.Moved) {
 				if (Common.controllerRightHanded) {
