@@ -115,12 +115,12 @@ public class FinishMenu : MonoBehaviour {
 			// Ignores multi-touch and taps during a screen fade. The scene change runs in the
 			// coroutine handed to the ad helper, after the interstitial closes.
 			if(Input.touchCount < 2 && !ScreenEffectsController.activated()) {
-				ChartBoostUtils.instance.showInterstitialAfterRace(onCharBoostAfterRaceDissmissHome());
+				ChartBoostUtils.instance.showInterstitialAfterRace(onChartBoostAfterRaceDismissHome());
 			}
 		}
 		if(GUI.Button(HelperFuncs.yetiRectPrecent(restartGuiStyle.normal.background,0.1f,"center","center",0,0.23f),"",restartGuiStyle)) {
 			if(Input.touchCount < 2 && !ScreenEffectsController.activated()) {
-				ChartBoostUtils.instance.showInterstitialAfterRace(onCharBoostAfterRaceDissmissRestart());
+				ChartBoostUtils.instance.showInterstitialAfterRace(onChartBoostAfterRaceDismissRestart());
 			}
 		}
 		
@@ -130,7 +130,7 @@ public class FinishMenu : MonoBehaviour {
 		if(positionState < 4) {
 			if(GUI.Button(HelperFuncs.yetiRectPrecent(nextGuiStyle.normal.background,0.1f,"center","center",0.16f,0.23f),"",nextGuiStyle)) {
 				if(Input.touchCount < 2 && !ScreenEffectsController.activated()) {
-					ChartBoostUtils.instance.showInterstitialAfterRace(onCharBoostAfterRaceDissmissNext());
+					ChartBoostUtils.instance.showInterstitialAfterRace(onChartBoostAfterRaceDismissNext());
 				}
 			}
 			if(GUI.Button(HelperFuncs.yetiRectPrecent(fbShareGuiStyle.normal.background,0.35f,"center","center",0,0.13f),"",fbShareGuiStyle)) {
@@ -144,7 +144,7 @@ public class FinishMenu : MonoBehaviour {
 		} else {
 			if(GUI.Button(HelperFuncs.yetiRectPrecent(charUpgradeGuiStyle.normal.background,0.1f,"center","center",0.16f,0.23f),"",charUpgradeGuiStyle)) {
 				if(Input.touchCount < 2 && !ScreenEffectsController.activated()) {
-					ChartBoostUtils.instance.showInterstitialAfterRace(onCharBoostAfterRaceDissmissCharUpgrade());
+					ChartBoostUtils.instance.showInterstitialAfterRace(onChartBoostAfterRaceDismissCharUpgrade());
 				}
 			}
 			if(!timeIsover) {
@@ -234,13 +234,13 @@ public class FinishMenu : MonoBehaviour {
 	/// Ad-dismiss callbacks clear the dialog flag and restore timeScale before fading. A scene
 	/// loaded with timeScale 0 would stay frozen.
 	/// </summary>
-	public IEnumerator onCharBoostAfterRaceDissmissRestart() {
+	public IEnumerator onChartBoostAfterRaceDismissRestart() {
 		Common.dialogActive = false;
 		Time.timeScale = 1f;
 		ScreenEffectsController.instance().fadeOut(0.25f,onRestartClicked());
 		yield return null;
 	}
-	public IEnumerator onCharBoostAfterRaceDissmissNext() {
+	public IEnumerator onChartBoostAfterRaceDismissNext() {
 		// Also set in onNextClicked, which runs later once the fade completes.
 		LevelProperties.demoLevelState = true;
 		Common.dialogActive = false;
@@ -248,13 +248,13 @@ public class FinishMenu : MonoBehaviour {
 		ScreenEffectsController.instance().fadeOut(0.25f,onNextClicked());
 		yield return null;
 	}
-	public IEnumerator onCharBoostAfterRaceDissmissHome() {
+	public IEnumerator onChartBoostAfterRaceDismissHome() {
 		Common.dialogActive = false;
 		Time.timeScale = 1f;
 		ScreenEffectsController.instance().fadeOut(0.25f,onHomeClicked());
 		yield return null;
 	}
-	public IEnumerator onCharBoostAfterRaceDissmissCharUpgrade() {
+	public IEnumerator onChartBoostAfterRaceDismissCharUpgrade() {
 		Common.dialogActive = false;
 		Time.timeScale = 1f;
 		ScreenEffectsController.instance().fadeOut(0.25f,onCharUpgradeClicked());
