@@ -31,8 +31,8 @@ public class CoinMeshController : MonoBehaviour {
 			Destroy(transform.parent.gameObject, 2.0f);
 			// The first child of the plane's parent must hold the AirRacerAI; only a non-AI plane
 			// earns the coin.
-			GameObject airRacerEnemy = other.gameObject.transform.parent.transform.GetChild(0).gameObject;
-			if(airRacerEnemy.GetComponent<AirRacerAI>().isAI == false) {
+			GameObject airRacer = other.gameObject.transform.parent.transform.GetChild(0).gameObject;
+			if(airRacer.GetComponent<AirRacerAI>().isAI == false) {
 				byPlayer = true;
 				
 				// The coin is reparented to the camera so it flies up on screen while it shrinks.

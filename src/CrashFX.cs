@@ -31,12 +31,12 @@ public class CrashFX : MonoBehaviour {
 	}
 	
 	public void spawnWaterSplash(Vector3 _pos) {
-		GameObject crash = (GameObject)Instantiate(waterSplashObject);
+		GameObject splash = (GameObject)Instantiate(waterSplashObject);
 		
-		crash.SetActive(true);
-		for(int i = 0; i < crash.transform.childCount; i++)
-			crash.transform.GetChild(i).gameObject.SetActive(true);
+		splash.SetActive(true);
+		for(int i = 0; i < splash.transform.childCount; i++)
+			splash.transform.GetChild(i).gameObject.SetActive(true);
 		
-		crash.transform.position = _pos;
+		splash.transform.position = _pos;
 	}
 }

@@ -522,14 +522,14 @@ public class MainMenu : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Raises the skill by one and charges (_tempSkill+1)*250, the same formula as the displayed
+	/// Raises the skill by one and charges (_skillLevel+1)*250, the same formula as the displayed
 	/// price.
 	/// </summary>
-	public IEnumerator onBuyUpgrade(int _k, int _tempSkill)
+	public IEnumerator onBuyUpgrade(int _skill, int _skillLevel)
 	{
-		GameData.setPlaneSkillValue(Common.selectedPlaneId, Settings.getSkillXMLTag(_k), 1, "add");
-		GameData.setStatusValue("coins", (_tempSkill+1)*250, "substract");
-		FBManager.instance.sendPlaneUpgradeEvent(Common.selectedPlaneId, _k, Settings.getPlaneSkill(Common.selectedPlaneId, _k, "value"));
+		GameData.setPlaneSkillValue(Common.selectedPlaneId, Settings.getSkillXMLTag(_skill), 1, "add");
+		GameData.setStatusValue("coins", (_skillLevel+1)*250, "substract");
+		FBManager.instance.sendPlaneUpgradeEvent(Common.selectedPlaneId, _skill, Settings.getPlaneSkill(Common.selectedPlaneId, _skill, "value"));
 		SoundFX.instance.cash.Play();
 		yield return null;	
 	}
